@@ -1,0 +1,11 @@
+namespace GarlaVo {
+    
+    
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : System.Windows.Application {
+        public App() {
+        }
+    }
+}

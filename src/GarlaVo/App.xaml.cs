@@ -1,0 +1,19 @@
+using System.Windows;
+
+namespace GarlaVo
+{
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Plate value the service reports for an unread plate; DrawCutBoard compares against the
+        /// same literal, so both must change together.
+        /// </summary>
+        public static string UnKnownKey = "UNKNOWN";
+        public static string KnownKey = "已识别";
+        public static string ErrKey = "识别错误";
+        public static string RightKey = "识别正确";
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GarlaVo
+{
+    public class Http
+    {
+        /// <summary>
+        /// Posts postData as UTF-8 JSON and returns the whole response body as text.
+        /// </summary>
+        public static async Task<string> PostData(string url, string postData)
+        {
+            string restltStr = string.Empty;
+            try
+            {
+                HttpWebRequest httpWebRequest = null;
+                var uri = new Uri(url);
+                httpWebRequest = WebRequest.Create(uri) as HttpWebRequest;
+                httpWebRequest.Method = "POST";
+                httpWebRequest.ContentType = "application/json";
+                // ContentLength must equal the UTF-8 byte count, not the character count, or
+                // non-ASCII text is cut short.
+                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postData);
+                var streamWriter = httpWebRequest.GetRequestStream();
+                var encoding = new System.Text.UTF8Encoding();
+                var data = encoding.GetBytes(postData);
+                streamWriter.Write(data, 0, data.Length);
+                streamWriter.Close();
+
+                // GetResponse blocks, so this method finishes synchronously even though it returns
+                // a Task.
+                var response = httpWebRequest.GetResponse() as HttpWebResponse;
+                var str = response.GetResponseStream();
+                StreamReader reader = new StreamReader(str, Encoding.UTF8);
+                restltStr = reader.ReadToEnd();
+
+                reader.Close();
+                str.Close();
+            }
+            catch
+            {
+                // Any failure, from a bad URL to a timeout or an error status, surfaces as a bare
+                // Exception with no detail.
+                throw new Exception();
+            }
+            return restltStr;
+        }
+
+    }
+}
