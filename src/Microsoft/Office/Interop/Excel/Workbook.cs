@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Excel
+{
+	/// <summary>
+	/// The workbook's coclass interface, as Workbooks.Add returns it; its members are _Workbook's.
+	/// </summary>
+	[ComImport]
+	[Guid("000208DA-0000-0000-C000-000000000046")]
+	[TypeIdentifier]
+	public interface Workbook : _Workbook
+	{
+	}
+}
