@@ -11,6 +11,7 @@ namespace Microsoft.Office.Interop.Excel
     [ComImport]
     [TypeIdentifier]
     [Guid("000208D5-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("_Default")]
     public interface _Application
     {

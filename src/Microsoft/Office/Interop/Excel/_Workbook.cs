@@ -4,11 +4,12 @@ using System.Runtime.InteropServices;
 namespace Microsoft.Office.Interop.Excel
 {
 	/// <summary>
-	/// Only the workbook members used for export are declared; their order must match the real
-	/// vtable.
+	/// Only the workbook members used for export are declared; dispatch-only, so each call goes by
+	/// its DispId.
 	/// </summary>
 	[ComImport]
 	[Guid("000208DA-0000-0000-C000-000000000046")]
+	[InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	[TypeIdentifier]
 	public interface _Workbook
 	{
