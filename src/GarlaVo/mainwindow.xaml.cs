@@ -478,6 +478,7 @@ namespace GarlaVo
       (carTypeStatisticController as CarTypeStatisticController).ClearResult();
       (colorStatisticController as ColorStatisticController).ClearResult();
       (carIndentifyStatisticController as CarIndentifyStatisticController).ClearResult();
+      (carIdentifyRateStatisticController as CarIdentifyRateStatisticController).ClearResult();
       // Clearing also forgets which images were handled and detected. That empties the Excel
       // export and removes the selected marks in the list.
       hasSelectDic.Clear();
