@@ -315,13 +315,15 @@ namespace GarlaVo
       {
         data_post = await Http.PostData(url, data.ToJson());
         // Each response overwrites the shared result, which drawing, GetPicPath and the detail
-        // window all read. On failure the method returns an empty string and shows a message.
+        // window all read. On failure the result is cleared, so the strategies count nothing for
+        // this picture, and the method returns an empty string and shows a message.
         result =  BaseModel.ToSerializableClass<Result>(data_post);
 
         html = result.ToJson();
       }
       catch
       {
+        result = null;
         MessageBox.Show("处理错误！请确定后台服务正常或检查网络连接");
       }
       return html;
