@@ -58,8 +58,9 @@ namespace RecognitionService
                     {
                         Answer(listener.GetContext());
                     }
-                    catch (HttpListenerException)
+                    catch (Exception)
                     {
+                        // Closing the listener ends the wait for the next request.
                     }
                 }
             }) { IsBackground = true }.Start();
