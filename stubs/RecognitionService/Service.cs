@@ -42,29 +42,33 @@ namespace RecognitionService
         }
 
         /// <summary>
-        /// Listens on the address and answers each request on a background thread until the
-        /// listener is closed.
+        /// Listens on the address and answers each request as it comes, until the listener is
+        /// closed.
         /// </summary>
         public static HttpListener Start(string address)
         {
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(address);
             listener.Start();
-            new Thread(() =>
-            {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        Answer(listener.GetContext());
-                    }
-                    catch (Exception)
-                    {
-                        // Closing the listener ends the wait for the next request.
-                    }
-                }
-            }) { IsBackground = true }.Start();
+            listener.BeginGetContext(OnRequest, listener);
             return listener;
+        }
+
+        static void OnRequest(IAsyncResult asyncResult)
+        {
+            HttpListener listener = (HttpListener)asyncResult.AsyncState;
+            HttpListenerContext context;
+            try
+            {
+                context = listener.EndGetContext(asyncResult);
+            }
+            catch (Exception)
+            {
+                // The listener was closed.
+                return;
+            }
+            listener.BeginGetContext(OnRequest, listener);
+            Answer(context);
         }
 
         /// <summary>
