@@ -94,6 +94,19 @@ namespace GarlaVo.Tests
         }
 
         [Fact]
+        public void RemovingAnItemLowersTheTotalByOne()
+        {
+            var rows = new StatisticViewModels();
+            rows.AddItem("红");
+            rows.AddItem("红");
+            rows.AddItem("白");
+
+            rows.RemoveItem("红");
+
+            Assert.Equal(new Dictionary<string, string> { { "红", "50%" }, { "白", "50%" } }, Rows(rows));
+        }
+
+        [Fact]
         public void ClearResultLetsTheSameResultBeCountedAgain()
         {
             var controller = new CarTypeStatisticController();

@@ -49,11 +49,8 @@ namespace GarlaVo.Model.Statistic
             {
                 if (item.Key.Equals(key))
                 {
-                    // For a key other than App.UnKnownKey the total drops by two but the count
-                    // only by one, so the shares then no longer add up to 100%.
+                    // The total drops by one with the count, so the shares still add up to 100%.
                     totalNum--;
-                    if (!key.Equals(App.UnKnownKey))
-                        totalNum--;
                     // A row is removed when its count would reach zero.
                     if (item.value > 1)
                     {
