@@ -40,11 +40,14 @@ namespace GarlaVo
                 reader.Close();
                 str.Close();
             }
-            catch
+            catch (Exception e)
             {
-                // Any failure, from a bad URL to a timeout or an error status, surfaces as a bare
-                // Exception with no detail.
-                throw new Exception();
+                // An error status's response is closed so its connection is freed. Any failure,
+                // from a bad URL to a timeout or an error status, surfaces as an Exception that
+                // keeps the original as its InnerException.
+                if (e is WebException && (e as WebException).Response != null)
+                    (e as WebException).Response.Close();
+                throw new Exception(e.Message, e);
             }
             return restltStr;
         }

@@ -69,9 +69,23 @@ namespace GarlaVo.Tests
         }
 
         [Fact]
-        public async Task PostToAnAddressWhereNothingListensThrows()
+        public async Task FailedPostThrowsWithItsCause()
         {
-            await Assert.ThrowsAsync<Exception>(() => Http.PostData(FreeLoopbackAddress(), "{}"));
+            Exception refused = await Assert.ThrowsAsync<Exception>(() => Http.PostData(FreeLoopbackAddress(), "{}"));
+            Assert.Equal(WebExceptionStatus.ConnectFailure, Assert.IsType<WebException>(refused.InnerException).Status);
+
+            string api = FreeLoopbackAddress();
+            HttpListener service = RecognitionService.Service.Start(api);
+            try
+            {
+                // The stand-in answers a body with no picture with status 400.
+                Exception rejected = await Assert.ThrowsAsync<Exception>(() => Http.PostData(api, "{}"));
+                Assert.Equal(WebExceptionStatus.ProtocolError, Assert.IsType<WebException>(rejected.InnerException).Status);
+            }
+            finally
+            {
+                service.Close();
+            }
         }
     }
 }
