@@ -17,7 +17,7 @@ namespace GarlaVo.Controller.GetImageStrategy
     {
         /// <summary>
         /// Relative folder, resolved against the current working directory; downloads are cached
-        /// here by file name.
+        /// here by host and remote path.
         /// </summary>
         private string saveDir="DownLoadPictures";
         public GetImgeFromServer(MainWindow mainWindow)
@@ -128,7 +128,7 @@ namespace GarlaVo.Controller.GetImageStrategy
         public async Task<string> GetTransfromPath(string originPath)
         {
             // Matching is a plain substring test, so "ftp:" anywhere in the path counts, and it is
-            // checked before "http:".
+            // checked before "http:" and "https:".
             if (originPath.IndexOf("ftp:") >= 0)
             {
                 string ftpUserName = string.Empty;
@@ -142,7 +142,7 @@ namespace GarlaVo.Controller.GetImageStrategy
                 });
                return await DownLoadPictureFromFtp(ftpUserName, ftpToken, originPath);
             }
-            else if (originPath.IndexOf("http:") >= 0)
+            else if (originPath.IndexOf("http:") >= 0 || originPath.IndexOf("https:") >= 0)
             {
                 return await HttpDownloadFile(originPath);
             }
@@ -165,20 +165,21 @@ namespace GarlaVo.Controller.GetImageStrategy
                 Stream stream = null;
                 StreamReader reader = null;
                 FileStream outputStream = null;
+                string filePath = null;
                 try
                 {
-                    // Only the file name is kept, so two remote files with the same name share one
-                    // cache entry, and the first download wins.
-                    string filePath = saveDir + "/" + System.IO.Path.GetFileName(ftpFilePath);
-                    // An existing file is reused without checking whether it is complete or
-                    // current.
+                    // The host and remote path are kept, so files of the same name in different
+                    // folders get cache entries of their own.
+                    filePath = saveDir + "/" + new Uri(ftpFilePath).Host + new Uri(ftpFilePath).LocalPath;
+                    // An existing file is reused without checking whether it is current; a failed
+                    // download leaves none behind.
                     if (System.IO.File.Exists(filePath)) //如果文件已经下载过则直接返回
                     {
                         return filePath;
                     }
-                    if (!System.IO.Directory.Exists(saveDir))
+                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
                     {
-                        System.IO.Directory.CreateDirectory(saveDir);
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
                     }
 
                     FtpWebRequest requestObj = WebRequest.Create(new Uri(ftpFilePath)) as FtpWebRequest;
@@ -211,8 +212,8 @@ namespace GarlaVo.Controller.GetImageStrategy
                 }
                 catch (Exception)
                 {
-                    // Any failure here ends in a null return; the finally block closes the same
-                    // objects again.
+                    // Any failure here ends in a null return and deletes the partly written file;
+                    // the finally block closes the same objects again.
                     if (reader != null)
                     {
 
@@ -230,6 +231,7 @@ namespace GarlaVo.Controller.GetImageStrategy
                     {
 
                         outputStream.Close();
+                        System.IO.File.Delete(filePath);
 
                     }
                 }
@@ -270,19 +272,20 @@ namespace GarlaVo.Controller.GetImageStrategy
             {
                 System.IO.Stream responseStream = null;
                 System.IO.Stream stream = null;
+                string filePath = null;
                 try
                 {
-                    // The cache name is the last path segment, so different URLs ending in the
-                    // same name share one file.
-                    string filePath = saveDir + "/" + System.IO.Path.GetFileName(httpFilePath);
+                    // The cache name is the host and the URL's path, so different URLs ending in
+                    // the same name get files of their own.
+                    filePath = saveDir + "/" + new Uri(httpFilePath).Host + new Uri(httpFilePath).LocalPath;
                     // A previously downloaded file is returned without contacting the server.
                     if (System.IO.File.Exists(filePath))
                     {
                         return filePath;
                     }
-                    if (!System.IO.Directory.Exists(saveDir))
+                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
                     {
-                        System.IO.Directory.CreateDirectory(saveDir);
+                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
                     }
                     // 向服务器请求，获得服务器的回应数据流
                     HttpWebRequest request = WebRequest.Create(httpFilePath) as HttpWebRequest;
@@ -306,12 +309,13 @@ namespace GarlaVo.Controller.GetImageStrategy
                 }
                 catch
                 {
-                    // On failure the partly written file stays on disk, and a later call returns
-                    // it through the cache check above.
+                    // On failure the partly written file is deleted, so the cache check above
+                    // never returns it.
                     if (stream != null)
                     {
 
                         stream.Close();
+                        System.IO.File.Delete(filePath);
 
                     }
                     if (responseStream != null)
