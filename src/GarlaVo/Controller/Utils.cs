@@ -66,7 +66,7 @@ namespace GarlaVo.Controller
                         DrawCarInfo(mainWindow.canvas,
                             recVehicle.Cutboard.PosX * xRate, recVehicle.Cutboard.PosY * yRate - fontSize * 2.5,
                             recVehicle.RecModel.Type + "," + modelName + "," + recVehicle.Color.ColorName + ",\n"
-                            + (recVehicle.LicensePlate.PlateNum == "UNKNOWN" ? "" : recVehicle.LicensePlate.PlateNum));
+                            + (recVehicle.LicensePlate == null || recVehicle.LicensePlate.PlateNum == "UNKNOWN" ? "" : recVehicle.LicensePlate.PlateNum));
                         //标记物
                         DrawSymbols(recVehicle, mainWindow, xRate, yRate);
                     }
@@ -198,6 +198,8 @@ namespace GarlaVo.Controller
                         // colour folder.
                         bitMap.Save(modelPath + "/" + fileName + i + "_" + modelName + "_" + recVehicle.Color.ColorName + "_" + ".jpg", ImageFormat.Jpeg);
                         bitMap.Save(colorPath + "/" + fileName + i + "_" + modelName + "_" + recVehicle.Color.ColorName + "_" + ".jpg", ImageFormat.Jpeg);
+                        g.Dispose();
+                        bitMap.Dispose();
                         // i only advances after both saves succeed, and the vehicle counter is per
                         // picture, so names repeat across pictures with the same file name and
                         // overwrite earlier crops.
@@ -258,6 +260,8 @@ namespace GarlaVo.Controller
                                 // Example name: photo0_seatbelt_1_2.jpg for the third symbol in
                                 // the second group of the first vehicle.
                                 bitMap.Save(symbolPath + "/" + fileName + i + "_" + symbol.Type + "_" + j + "_" + k + ".jpg", ImageFormat.Jpeg);
+                                g.Dispose();
+                                bitMap.Dispose();
                                 k++;
                             }
                             j++;
@@ -299,6 +303,8 @@ namespace GarlaVo.Controller
                 Directory.CreateDirectory(saveDirectory);
             }
             bitMap.Save(saveDirectory + "/" + saveName + ".jpg", ImageFormat.Jpeg);
+            g.Dispose();
+            bitMap.Dispose();
         }
 
         /// <summary>
@@ -321,6 +327,7 @@ namespace GarlaVo.Controller
                 (int)recVehicle.Cutboard.Width, (int)recVehicle.Cutboard.Height), GraphicsUnit.Pixel);
 
             g.Save();
+            g.Dispose();
             mainImage.Dispose();
             return bitMap;
         }
