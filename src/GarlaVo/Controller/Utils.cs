@@ -386,10 +386,12 @@ namespace GarlaVo.Controller
             try
             {
                 // Re-encodes as JPEG whatever the source format, so the result is not the original
-                // bytes; any failure returns null.
+                // bytes; any failure returns null. The bitmap is disposed at once, which unlocks the
+                // file.
                 Bitmap bmp = new Bitmap(Imagefilename);
                 MemoryStream ms = new MemoryStream();
                 bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                bmp.Dispose();
                 Byte[] arr = new Byte[ms.Length];
                 ms.Position = 0;
                 // The whole buffer is read back after rewinding, since Save leaves the position at

@@ -77,7 +77,10 @@ namespace GarlaVo.Controller.GetImageStrategy
                     {
                         try
                         {
-                            mainWindow.image.Source = Utils.ChangeBitmapToImageSource(new Bitmap(filePath));  
+                            using (Bitmap bitmap = new Bitmap(filePath))
+                            {
+                                mainWindow.image.Source = Utils.ChangeBitmapToImageSource(bitmap);
+                            }
                         }
                         catch 
                         {
