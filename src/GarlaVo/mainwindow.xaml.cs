@@ -566,9 +566,9 @@ namespace GarlaVo
             _wSheet.Cells[i, 4] = modelNames[0];
             _wSheet.Cells[i, 5] = modelNames[1];
             _wSheet.Cells[i, 6] = modelNames[2];
-            _wSheet.Cells[i, 7] = recVehicle.RecModel.Type;
-            _wSheet.Cells[i, 8] = recVehicle.Color.ColorName;
-            // A vehicle without a plate gets "-1".
+            // A vehicle without model data, colour or plate gets "-1".
+            _wSheet.Cells[i, 7] = recVehicle.RecModel == null ? "-1" : recVehicle.RecModel.Type;
+            _wSheet.Cells[i, 8] = recVehicle.Color == null ? "-1" : recVehicle.Color.ColorName;
             _wSheet.Cells[i, 9] = recVehicle.LicensePlate == null ? "-1" : recVehicle.LicensePlate.PlateNum;
 
 
