@@ -224,14 +224,14 @@ namespace GarlaVo
 
       List<string> fileNames = new List<string>();
 
-      // The scheme is found by substring anywhere in the path. A path starting "https:" contains
-      // neither "ftp:" nor "http:" and is reported as a format error.
+      // The scheme is found by substring anywhere in the path. A path with none of "ftp:",
+      // "http:" and "https:" is reported as a format error.
       if (this.networkPathTextBox.Text.IndexOf("ftp:") >= 0)
       {
         fileNames = await Utils.GetFTPFileList(this.networkPathTextBox.Text, this.ftpUserNameTextBox.Text, this.ftpTokenTextBox.Text);
         networkButton.IsHitTestVisible = true;
       }
-      else if (this.networkPathTextBox.Text.IndexOf("http:") >= 0)
+      else if (this.networkPathTextBox.Text.IndexOf("http:") >= 0 || this.networkPathTextBox.Text.IndexOf("https:") >= 0)
       {
         fileNames = await Utils.GetHttpFileList(this.networkPathTextBox.Text);
         networkButton.IsHitTestVisible = true;
