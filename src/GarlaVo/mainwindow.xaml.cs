@@ -426,20 +426,21 @@ namespace GarlaVo
       bool isContinue = false;
 
       // The timer fires on a thread-pool thread, but AutomaticConversion is a dependency property,
-      // so it is read through the Dispatcher on the UI thread and copied into a local.
+      // so it is read through the Dispatcher on the UI thread and copied into a local. The rest of
+      // the check and the flag are taken there too, one tick at a time, so overlapping 100 ms ticks
+      // cannot both pass and send the same index twice while a request is still running.
       await this.Dispatcher.BeginInvoke(DispatcherPriority.Input, new ThreadStart(
                     delegate ()
                     {
-                      isContinue = this.AutomaticConversion;
+                      isContinue = this.AutomaticConversion && this.selectIndex < this.selecteModels.Count && !this.isInProcess;
+                      if (isContinue)
+                        this.isInProcess = true;
                     }));
 
       // The automatic run does work only when it is switched on, the index is still inside the
       // list, and no earlier tick is still processing. On every other tick it does nothing.
-      if (isContinue && this.selectIndex < this.selecteModels.Count && !this.isInProcess)
+      if (isContinue)
       {
-        // This flag keeps overlapping 100 ms ticks from sending the same index twice while a
-        // request is still running.
-        this.isInProcess = true;
         try
         {
           await currentGetImgeStrategy.GetIamgeAndPostData(this.userName, this.token, this.api, this.selectIndex);
