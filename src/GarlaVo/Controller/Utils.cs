@@ -444,7 +444,7 @@ namespace GarlaVo.Controller
                     reqFTP.KeepAlive = false;
                     reqFTP.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                     reqFTP.Method = WebRequestMethods.Ftp.ListDirectory;
-                    response = (WebResponse)reqFTP.GetResponse();
+                    response = reqFTP.GetResponse();
                     ftpFileListReader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                     // Blank and whitespace-only lines are dropped and names are trimmed.
                     string str = ftpFileListReader.ReadLine();

@@ -299,11 +299,11 @@ namespace GarlaVo.Controller.GetImageStrategy
 
                     byte[] bArr = new byte[1024];
                     // Copies in 1024-byte blocks until Read returns 0.
-                    int size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                    int size = responseStream.Read(bArr, 0, bArr.Length);
                     while (size > 0)
                     {
                         stream.Write(bArr, 0, size);
-                        size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                        size = responseStream.Read(bArr, 0, bArr.Length);
                     }
 
                     stream.Close();
