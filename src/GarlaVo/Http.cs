@@ -16,17 +16,15 @@ namespace GarlaVo
             string restltStr = string.Empty;
             try
             {
-                HttpWebRequest httpWebRequest = null;
                 var uri = new Uri(url);
-                httpWebRequest = WebRequest.Create(uri) as HttpWebRequest;
+                HttpWebRequest httpWebRequest = WebRequest.Create(uri) as HttpWebRequest;
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "application/json";
                 // ContentLength must equal the UTF-8 byte count, not the character count, or
                 // non-ASCII text is cut short.
                 httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postData);
                 var streamWriter = httpWebRequest.GetRequestStream();
-                var encoding = new System.Text.UTF8Encoding();
-                var data = encoding.GetBytes(postData);
+                var data = Encoding.UTF8.GetBytes(postData);
                 streamWriter.Write(data, 0, data.Length);
                 streamWriter.Close();
 

@@ -158,7 +158,6 @@ namespace GarlaVo.Controller
             var mainImage = Image.FromFile(filePath); //加载背景图片
             int i = 0;
             var fileName = Path.GetFileNameWithoutExtension(filePath);
-            var dirPath = Path.GetDirectoryName(filePath);
             if (result != null && result.RecVehicles != null)
             {
                 try
@@ -219,7 +218,6 @@ namespace GarlaVo.Controller
             var mainImage = Image.FromFile(filePath); //加载背景图片
             int i = 0;
             var fileName = Path.GetFileNameWithoutExtension(filePath);
-            var dirPath = Path.GetDirectoryName(filePath);
             if (result != null && result.RecVehicles != null)
             {
                 try
@@ -348,8 +346,7 @@ namespace GarlaVo.Controller
             // Encoding.Default is the system ANSI code page, so text written by Write on another
             // locale may read back differently.
             StreamReader sr = new StreamReader(fileSecond, Encoding.Default);
-            var text = "";
-            text = sr.ReadToEnd();
+            var text = sr.ReadToEnd();
             sr.Close();
             fileSecond.Close();
             return text;
@@ -399,8 +396,7 @@ namespace GarlaVo.Controller
                 ms.Read(arr, 0, (int)ms.Length);
                 ms.Close();
 
-                string strbaser64 = Convert.ToBase64String(arr);
-                return strbaser64;
+                return Convert.ToBase64String(arr);
             }
             catch (Exception)
             {
@@ -529,18 +525,16 @@ namespace GarlaVo.Controller
                 //取得要导出的数据表的行数和列数，然后在Sheet中赋值
                 if (excelTable.Rows.Count > 0)
                 {
-                    var RowNum = 0;
-                    RowNum = excelTable.Rows.Count;
+                    var RowNum = excelTable.Rows.Count;
                     Int32 ColNum = excelTable.Columns.Count;
 
                     for (var i = 0; i < RowNum; i++)
                     {
                         for (var j = 0; j < ColNum; j++)
                         {
-                            string teststr = excelTable.Rows[i][j].ToString();
                             // Data starts in row 2 because row 1 is the header; Excel cells are
                             // 1-based, so cell (i+2, j+1) holds table row i, column j.
-                            wSheet.Cells[i + 2, j + 1] = teststr;
+                            wSheet.Cells[i + 2, j + 1] = excelTable.Rows[i][j].ToString();
                         }
                     }
                 }
@@ -567,9 +561,6 @@ namespace GarlaVo.Controller
                 // path.
                 System.Windows.MessageBox.Show("导出Excel出错！错误原因：" + exp.Message, "提示信息");
                 return false;
-            }
-            finally
-            {
             }
 
         }

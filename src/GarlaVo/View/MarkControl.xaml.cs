@@ -107,8 +107,7 @@ namespace GarlaVo.View
 
             if (MarkEvent != null)
             {
-                string newKey;
-                newKey = recVehicle.RecModel.ModelName != null ? recVehicle.RecModel.ModelName : recVehicle.RecModel.MainBrand + "-" + recVehicle.RecModel.SubBrand + "-" + recVehicle.RecModel.ModelYear;
+                string newKey = recVehicle.RecModel.ModelName != null ? recVehicle.RecModel.ModelName : recVehicle.RecModel.MainBrand + "-" + recVehicle.RecModel.SubBrand + "-" + recVehicle.RecModel.ModelYear;
 
                 MarkEvent(App.ErrKey, newKey, MarkState.CarIndentify, recVehicle.NativeId);
 

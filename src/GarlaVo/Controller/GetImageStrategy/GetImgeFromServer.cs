@@ -166,7 +166,6 @@ namespace GarlaVo.Controller.GetImageStrategy
             return await Task.Run(() =>
             {
                 Stream stream = null;
-                StreamReader reader = null;
                 FileStream outputStream = null;
                 string filePath = null;
                 try
@@ -192,8 +191,6 @@ namespace GarlaVo.Controller.GetImageStrategy
                     requestObj.Method = WebRequestMethods.Ftp.DownloadFile;
                     System.Net.FtpWebResponse responseObj = (FtpWebResponse)requestObj.GetResponse();
                     stream = responseObj.GetResponseStream();
-                    reader = new StreamReader(stream, Encoding.UTF8);
-                    long fileSize = responseObj.ContentLength;
                     int bufferLength = 2048;
                     int readCount;
                     byte[] buffer = new byte[bufferLength];
@@ -217,13 +214,6 @@ namespace GarlaVo.Controller.GetImageStrategy
                 {
                     // Any failure here ends in a null return and deletes the partly written file;
                     // the finally block closes the same objects again.
-                    if (reader != null)
-                    {
-
-                        reader.Close();
-
-                    }
-
                     if (stream != null)
                     {
 
@@ -240,13 +230,6 @@ namespace GarlaVo.Controller.GetImageStrategy
                 }
                 finally
                 {
-                    if (reader != null)
-                    {
-
-                        reader.Close();
-
-                    }
-
                     if (stream != null)
                     {
 
