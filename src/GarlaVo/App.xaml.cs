@@ -8,8 +8,8 @@ namespace GarlaVo
     public partial class App : Application
     {
         /// <summary>
-        /// Plate value the service reports for an unread plate; DrawCutBoard compares against the
-        /// same literal, so both must change together.
+        /// Value the service reports for an unread model or plate; DrawCutBoard leaves such a plate
+        /// out of the car's label.
         /// </summary>
         public static string UnKnownKey = "UNKNOWN";
         public static string KnownKey = "已识别";

@@ -66,7 +66,7 @@ namespace GarlaVo.Controller
                         DrawCarInfo(mainWindow.canvas,
                             recVehicle.Cutboard.PosX * xRate, recVehicle.Cutboard.PosY * yRate - fontSize * 2.5,
                             recVehicle.RecModel.Type + "," + modelName + "," + recVehicle.Color.ColorName + ",\n"
-                            + (recVehicle.LicensePlate == null || recVehicle.LicensePlate.PlateNum == "UNKNOWN" ? "" : recVehicle.LicensePlate.PlateNum));
+                            + (recVehicle.LicensePlate == null || recVehicle.LicensePlate.PlateNum == App.UnKnownKey ? "" : recVehicle.LicensePlate.PlateNum));
                         //标记物
                         DrawSymbols(recVehicle, mainWindow, xRate, yRate);
                     }
