@@ -13,7 +13,7 @@ namespace GarlaVo
         /// </summary>
         public static async Task<string> PostData(string url, string postData)
         {
-            string restltStr = string.Empty;
+            string resultStr = string.Empty;
             try
             {
                 var uri = new Uri(url);
@@ -33,7 +33,7 @@ namespace GarlaVo
                 var response = httpWebRequest.GetResponse() as HttpWebResponse;
                 var str = response.GetResponseStream();
                 StreamReader reader = new StreamReader(str, Encoding.UTF8);
-                restltStr = reader.ReadToEnd();
+                resultStr = reader.ReadToEnd();
 
                 reader.Close();
                 str.Close();
@@ -47,7 +47,7 @@ namespace GarlaVo
                     (e as WebException).Response.Close();
                 throw new Exception(e.Message, e);
             }
-            return restltStr;
+            return resultStr;
         }
 
     }

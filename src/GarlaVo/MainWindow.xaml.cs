@@ -358,7 +358,7 @@ namespace GarlaVo
 
     private Task<bool> getImgeAndPostData()
     {
-      return currentGetImgeStrategy.GetIamgeAndPostData(this.userName, this.token, this.api, this.selectIndex);
+      return currentGetImgeStrategy.GetImageAndPostData(this.userName, this.token, this.api, this.selectIndex);
     }
 
     public string GetPicPath()
@@ -443,7 +443,7 @@ namespace GarlaVo
       {
         try
         {
-          await currentGetImgeStrategy.GetIamgeAndPostData(this.userName, this.token, this.api, this.selectIndex);
+          await currentGetImgeStrategy.GetImageAndPostData(this.userName, this.token, this.api, this.selectIndex);
         }
         catch
         {
@@ -670,7 +670,7 @@ namespace GarlaVo
       exportButton.IsHitTestVisible = true;
     }
 
-    public void retc_MarkEvent(string oldKey, string newKey, MarkState markState, string carId)
+    public void markControl_MarkEvent(string oldKey, string newKey, MarkState markState, string carId)
     {
       switch (markState)
       {
@@ -714,7 +714,7 @@ namespace GarlaVo
       return (carIdentifyRateStatisticController as CarIdentifyRateStatisticController).IsErr(carId);
     }
 
-    public void retc_DetailEvent(string picPath, RecVehicle recVehicle)
+    public void markControl_DetailEvent(string picPath, RecVehicle recVehicle)
     {
       // Only one detail window is kept open; opening another closes the previous one.
       if(detailWindow != null)

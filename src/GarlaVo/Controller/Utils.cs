@@ -104,13 +104,13 @@ namespace GarlaVo.Controller
         private static void DrawCar(MainWindow mainWindow, Double rectangleStartX, Double rectangleStartY,
             Double rectangleWidth, Double rectangleHeight, RecVehicle recVehicle)
         {
-            MarkControl retc = new MarkControl(recVehicle, mainWindow.GetPicPath());
-            retc.Width = rectangleWidth;
-            retc.Height = rectangleHeight;
-            retc.SetValue(Canvas.LeftProperty, rectangleStartX);
-            retc.SetValue(Canvas.TopProperty, rectangleStartY);
-            retc.MarkEvent += new MarkControl.MarkEventHandler(mainWindow.retc_MarkEvent);
-            retc.DetailEvent += new MarkControl.DetailEventHandler(mainWindow.retc_DetailEvent);
+            MarkControl markControl = new MarkControl(recVehicle, mainWindow.GetPicPath());
+            markControl.Width = rectangleWidth;
+            markControl.Height = rectangleHeight;
+            markControl.SetValue(Canvas.LeftProperty, rectangleStartX);
+            markControl.SetValue(Canvas.TopProperty, rectangleStartY);
+            markControl.MarkEvent += new MarkControl.MarkEventHandler(mainWindow.markControl_MarkEvent);
+            markControl.DetailEvent += new MarkControl.DetailEventHandler(mainWindow.markControl_DetailEvent);
             string error = "";
             // Error text is only set when at least one of the marks applies, so unmarked vehicles
             // show no error.
@@ -123,29 +123,29 @@ namespace GarlaVo.Controller
                 error += " 颜色识别错误";
             }
             if (!string.IsNullOrEmpty(error))
-                retc.SetError(error);
-            mainWindow.canvas.Children.Add(retc);
+                markControl.SetError(error);
+            mainWindow.canvas.Children.Add(markControl);
         }
 
         private static void DrawCarInfo(Canvas canvas, Double rectangleStartX, Double rectangleStartY, string text)
         {
-            TextBlock retc = new TextBlock();
-            retc.Text = text;
-            retc.SetValue(Canvas.LeftProperty, rectangleStartX);
-            retc.SetValue(Canvas.TopProperty, rectangleStartY);
-            retc.Foreground = Brushes.Yellow;
-            canvas.Children.Add(retc);
+            TextBlock textBlock = new TextBlock();
+            textBlock.Text = text;
+            textBlock.SetValue(Canvas.LeftProperty, rectangleStartX);
+            textBlock.SetValue(Canvas.TopProperty, rectangleStartY);
+            textBlock.Foreground = Brushes.Yellow;
+            canvas.Children.Add(textBlock);
         }
 
         public static void DrawSymbol(Canvas canvas, string picPath, Double rectangleStartX, Double rectangleStartY,
             Double rectangleWidth, Double rectangleHeight, RecVehicle recVehicle,Symbol symbol)
         {
-            SymbolMarkControl retc = new SymbolMarkControl(recVehicle,symbol, picPath, SymbolsColorDic[symbol.Type]);
-            retc.Width = rectangleWidth;
-            retc.Height = rectangleHeight;
-            retc.SetValue(Canvas.LeftProperty, rectangleStartX);
-            retc.SetValue(Canvas.TopProperty, rectangleStartY);
-            canvas.Children.Add(retc);
+            SymbolMarkControl symbolMarkControl = new SymbolMarkControl(recVehicle,symbol, picPath, SymbolsColorDic[symbol.Type]);
+            symbolMarkControl.Width = rectangleWidth;
+            symbolMarkControl.Height = rectangleHeight;
+            symbolMarkControl.SetValue(Canvas.LeftProperty, rectangleStartX);
+            symbolMarkControl.SetValue(Canvas.TopProperty, rectangleStartY);
+            canvas.Children.Add(symbolMarkControl);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace GarlaVo.Controller
         /// <summary>
         /// 切所有标记物
         /// </summary>
-        public static void CutAllSymbolsImgae(string filePath, Result result)
+        public static void CutAllSymbolsImage(string filePath, Result result)
         {
             var mainImage = Image.FromFile(filePath); //加载背景图片
             int i = 0;

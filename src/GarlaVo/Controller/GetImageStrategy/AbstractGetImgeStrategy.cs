@@ -21,6 +21,6 @@ namespace GarlaVo.Controller.GetImageStrategy
         /// <param name="api"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public abstract Task<bool> GetIamgeAndPostData(string userName, string token, string api, int index);  
+        public abstract Task<bool> GetImageAndPostData(string userName, string token, string api, int index);  
     }
 }

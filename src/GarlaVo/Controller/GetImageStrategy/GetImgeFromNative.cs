@@ -24,7 +24,7 @@ namespace GarlaVo.Controller.GetImageStrategy
         /// <param name="api"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public async override Task<bool> GetIamgeAndPostData(string userName, string token, string api, int index)
+        public async override Task<bool> GetImageAndPostData(string userName, string token, string api, int index)
         {
             // An index outside selecteModels yields false rather than throwing, so callers can
             // step past either end of the list.
@@ -110,7 +110,7 @@ namespace GarlaVo.Controller.GetImageStrategy
                     }));
                 //裁剪图片
                 Utils.CutAllCarsImage(filePath, mainWindow.result);
-                Utils.CutAllSymbolsImgae(filePath, mainWindow.result);
+                Utils.CutAllSymbolsImage(filePath, mainWindow.result);
                 return true;
             }
            

@@ -32,7 +32,7 @@ namespace GarlaVo.Controller.GetImageStrategy
         /// <param name="api"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public async override Task<bool> GetIamgeAndPostData(string userName, string token, string api, int index)
+        public async override Task<bool> GetImageAndPostData(string userName, string token, string api, int index)
         {
             // An index outside selecteModels yields false rather than throwing.
             if (index < 0 || index >= mainWindow.selecteModels.Count)
@@ -41,7 +41,7 @@ namespace GarlaVo.Controller.GetImageStrategy
             }
             // Remote entries are downloaded first; everything after works on the local copy's
             // path.
-            string  filePath =await GetTransfromPath(mainWindow.selecteModels[index].FileName);
+            string  filePath =await GetTransformPath(mainWindow.selecteModels[index].FileName);
             // Null means the source was neither ftp nor http, or the download failed.
             if (string.IsNullOrEmpty(filePath))
             {
@@ -117,7 +117,7 @@ namespace GarlaVo.Controller.GetImageStrategy
              
                 //裁剪图片
                 Utils.CutAllCarsImage(filePath, mainWindow.result);
-                Utils.CutAllSymbolsImgae(filePath, mainWindow.result);
+                Utils.CutAllSymbolsImage(filePath, mainWindow.result);
                 return true;
             }
             return false;
@@ -128,7 +128,7 @@ namespace GarlaVo.Controller.GetImageStrategy
         /// </summary>
         /// <param name="originPath"></param>
         /// <returns></returns>
-        public async Task<string> GetTransfromPath(string originPath)
+        public async Task<string> GetTransformPath(string originPath)
         {
             // Matching is a plain substring test, so "ftp:" anywhere in the path counts, and it is
             // checked before "http:" and "https:".

@@ -21,19 +21,19 @@ namespace GarlaVo.Model.Statistic
         /// </summary>
         public void AddItem(string key)
         {
-            bool isExsited = false;
+            bool isExisted = false;
             totalNum++;
             foreach (StatisticViewModel item in this)
             {
                 // Key comparison is ordinal and case-sensitive.
                 if (item.Key.Equals(key))
                 {
-                    isExsited = true;
+                    isExisted = true;
                     item.Value += 1;
                     break;
                 }
             }
-            if (!isExsited)
+            if (!isExisted)
             {
                 StatisticViewModel statisticViewModel = new StatisticViewModel();
                 statisticViewModel.Key = key;
