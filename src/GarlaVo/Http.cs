@@ -23,20 +23,20 @@ namespace GarlaVo
                 // ContentLength must equal the UTF-8 byte count, not the character count, or
                 // non-ASCII text is cut short.
                 httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(postData);
-                var streamWriter = httpWebRequest.GetRequestStream();
+                var requestStream = httpWebRequest.GetRequestStream();
                 var data = Encoding.UTF8.GetBytes(postData);
-                streamWriter.Write(data, 0, data.Length);
-                streamWriter.Close();
+                requestStream.Write(data, 0, data.Length);
+                requestStream.Close();
 
                 // GetResponse blocks, so this method finishes synchronously even though it returns
                 // a Task.
                 var response = httpWebRequest.GetResponse() as HttpWebResponse;
-                var str = response.GetResponseStream();
-                StreamReader reader = new StreamReader(str, Encoding.UTF8);
+                var responseStream = response.GetResponseStream();
+                StreamReader reader = new StreamReader(responseStream, Encoding.UTF8);
                 resultStr = reader.ReadToEnd();
 
                 reader.Close();
-                str.Close();
+                responseStream.Close();
             }
             catch (Exception e)
             {

@@ -309,24 +309,24 @@ namespace GarlaVo
     /// <returns></returns>
     public async Task<string> postData(string url, Data data)
     {
-      string html = string.Empty;
-      string data_post;
+      string resultJson = string.Empty;
+      string responseText;
       try
       {
-        data_post = await Http.PostData(url, data.ToJson());
+        responseText = await Http.PostData(url, data.ToJson());
         // Each response overwrites the shared result, which drawing, GetPicPath and the detail
         // window all read. On failure the result is cleared, so the strategies count nothing for
         // this picture, and the method returns an empty string and shows a message.
-        result =  BaseModel.ToSerializableClass<Result>(data_post);
+        result =  BaseModel.ToSerializableClass<Result>(responseText);
 
-        html = result.ToJson();
+        resultJson = result.ToJson();
       }
       catch
       {
         result = null;
         MessageBox.Show("处理错误！请确定后台服务正常或检查网络连接");
       }
-      return html;
+      return resultJson;
     }
 
     /// <summary>

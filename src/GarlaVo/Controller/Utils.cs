@@ -342,24 +342,24 @@ namespace GarlaVo.Controller
         {
             // OpenOrCreate makes a missing file come back as an empty string, and creates that
             // empty file as a side effect.
-            FileStream fileSecond = new FileStream(path, FileMode.OpenOrCreate); //新建文本
+            FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate); //新建文本
             // Encoding.Default is the system ANSI code page, so text written by Write on another
             // locale may read back differently.
-            StreamReader sr = new StreamReader(fileSecond, Encoding.Default);
+            StreamReader sr = new StreamReader(fileStream, Encoding.Default);
             var text = sr.ReadToEnd();
             sr.Close();
-            fileSecond.Close();
+            fileStream.Close();
             return text;
         }
 
         public static void Write(string text, string path)
         {
             // Create truncates an existing file, so the text replaces the whole content.
-            FileStream fileSecond = new FileStream(path, FileMode.Create); //新建文本
-            StreamWriter sr = new StreamWriter(fileSecond, Encoding.Default);
-            sr.Write(text);
-            sr.Close();
-            fileSecond.Close();
+            FileStream fileStream = new FileStream(path, FileMode.Create); //新建文本
+            StreamWriter sw = new StreamWriter(fileStream, Encoding.Default);
+            sw.Write(text);
+            sw.Close();
+            fileStream.Close();
         }
         public static List<string> ReadByline(string path)
         {
