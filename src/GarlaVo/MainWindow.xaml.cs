@@ -349,7 +349,7 @@ namespace GarlaVo
 
         // Task.Run moves the fetch and post off the UI thread. Any exception is swallowed, so a
         // failed image leaves the display as it was.
-        await Task.Run(new Func<Task<bool>>(getImgeAndPostData));
+        await Task.Run(getImgeAndPostData);
       }
       catch
       {
