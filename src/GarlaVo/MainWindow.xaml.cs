@@ -222,7 +222,7 @@ namespace GarlaVo
       //清空优先绘制画布
       ClearDrawingData();
 
-      List<string> fileNames = new List<string>();
+      List<string> fileNames;
 
       // The scheme is found by substring anywhere in the path. A path with none of "ftp:",
       // "http:" and "https:" is reported as a format error.
